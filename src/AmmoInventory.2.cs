@@ -4,7 +4,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Holds pistol and shotgun ammo counts and their UI texts.
 /// </summary>
-public class AmmoInventory : MonoBehaviour
+public partial class AmmoInventory : MonoBehaviour
 {
     [Header ("Set the amount of each ammo in 30")]
     public int pistol;
@@ -14,20 +14,6 @@ public class AmmoInventory : MonoBehaviour
 
     public Text shotgunText; //Text reference to change the amount each time gets another ammunition
 
-
-
-    void Start ()
-    {
-        // Texts are looked up by exact name; a missing object keeps any Inspector value.
-        if (GameObject.Find ("Pistol Ammo Text") != null) {
-            pistolText = GameObject.Find ("Pistol Ammo Text").GetComponent <Text> ();
-        }
-
-        if (GameObject.Find ("Shotgun Ammo Text") != null) {
-            shotgunText = GameObject.Find ("Shotgun Ammo Text").GetComponent <Text> ();
-        }
-
-    }
 
 
     public void AddPistolAmmo(GameObject instigator)

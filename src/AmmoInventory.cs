@@ -16,7 +16,7 @@ public class AmmoList
 }
 
 // AmmoInventory contains all the ammunition.
-public class AmmoInventory : MonoBehaviour
+public partial class AmmoInventory : MonoBehaviour
 {
     [Header("Set Text where is gonna be show the ammo")] public Text ammoText; 
     [HideInInspector] public int currentAmmo;
@@ -36,6 +36,15 @@ public class AmmoInventory : MonoBehaviour
 
         // The text refreshes every 0.2 s, so a change can show up to 0.2 s late.
         InvokeRepeating("InvokeAmmoRecount", 0.2f, 0.2f);
+
+        // Texts are looked up by exact name; a missing object keeps any Inspector value.
+        if (GameObject.Find ("Pistol Ammo Text") != null) {
+            pistolText = GameObject.Find ("Pistol Ammo Text").GetComponent <Text> ();
+        }
+
+        if (GameObject.Find ("Shotgun Ammo Text") != null) {
+            shotgunText = GameObject.Find ("Shotgun Ammo Text").GetComponent <Text> ();
+        }
     }
 
     void InvokeAmmoRecount() 
