@@ -105,3 +105,90 @@ class PlayerScene
             Press("ChangeWeapon");
     }
 }
+
+/// <summary>Counts the copies made of the object it is on, with where they were made.</summary>
+class Counted : MonoBehaviour
+{
+    public static readonly System.Collections.Generic.List<Vector3> made = new System.Collections.Generic.List<Vector3>();
+
+    void Awake() => made.Add(transform.position);
+}
+
+/// <summary>The player's scene with the camera, and enemies, platforms and hide spots on demand.</summary>
+class EnemyScene : PlayerScene
+{
+    public readonly CameraController camera;
+    public readonly Projectile bullet;
+
+    public EnemyScene()
+    {
+        camera = Scene.Make("Camera", 0, 0, "MainCamera").AddComponent<CameraController>();
+        bullet = Scene.Make("Bullet", 50, 50).AddComponent<Projectile>();
+        bullet.gameObject.AddComponent<Counted>();
+        Counted.made.Clear();
+    }
+
+    public static GameObject Platform(float x, float y, float width = 1)
+    {
+        GameObject platform = Scene.Make("Platform", x, y, "Untagged", "Platforms");
+        platform.AddComponent<BoxCollider2D>().size = new Vector2(width, 1);
+        return platform;
+    }
+
+    static GameObject Enemy(string name, float x, bool trigger)
+    {
+        GameObject enemy = Scene.Make(name, x, 0, "Enemy", "Enemies");
+        enemy.AddComponent<BoxCollider2D>().isTrigger = trigger;
+        enemy.AddComponent<SpriteRenderer>();
+        enemy.AddComponent<CorgiController>();
+        enemy.AddComponent<Animator>();
+        return enemy;
+    }
+
+    public SoldierAI Soldier(float x, bool shoots = false)
+    {
+        GameObject soldier = Enemy("Soldier", x, false);
+        if (shoots)
+        {
+            var shooter = soldier.AddComponent<AIShootOnSight>();
+            shooter.Projectile = bullet;
+            shooter.shootFX = Scene.Clip("Shot");
+        }
+        return soldier.AddComponent<SoldierAI>();
+    }
+
+    public SupremeAI Monster(float x)
+    {
+        GameObject monster = Enemy("Monster", x, true);
+        var claw = Scene.Child(monster, "Claw", x).AddComponent<BoxCollider2D>();
+        Scene.Child(monster, "Eyes", x).AddComponent<Animator>();
+        monster.AddComponent<Health>();
+        var ai = monster.AddComponent<SupremeAI>();
+        ai.monster = true;
+        ai.characterToFind = 1 << LayerMask.NameToLayer("Player");
+        ai.CollisionViewPlataforms = 1 << LayerMask.NameToLayer("Platforms");
+        ai.Speed = 2;
+        ai.MeleeAttackDuration = 1;
+        ai.seeClip = new[] { Scene.Clip("Growl") };
+        ai.meleeCollider = claw;
+        claw.enabled = false;
+        ai.pointA = Scene.Make("Point A", x - 3).transform;
+        ai.pointB = Scene.Make("Point B", x + 3).transform;
+        ai.patrolFixedDirection = true;
+        return ai;
+    }
+
+    /// <summary>A spot 3 wide whose hider stands at x, its cover top a platform collider.</summary>
+    public HideSpot Spot(float x, bool left = false)
+    {
+        GameObject o = Scene.Make("Hide Spot", x, 0);
+        o.AddComponent<BoxCollider2D>().size = new Vector2(3, 2);
+        o.GetComponent<BoxCollider2D>().isTrigger = true;
+        Scene.Child(o, "Cover", left ? x - 0.5f : x + 0.5f);
+        var spot = o.AddComponent<HideSpot>();
+        spot.spriteSignalUp = Scene.Child(o, "Arrow", x, 2);
+        spot.plataformCollider = Scene.Child(o, "Cover Top", x, 1).AddComponent<BoxCollider2D>();
+        spot.Left = left;
+        return spot;
+    }
+}

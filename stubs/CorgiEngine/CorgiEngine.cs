@@ -1,6 +1,7 @@
 // Stand-in for the Corgi Engine asset (MoreMountains.CorgiEngine): a plain replacement written
 // for this project from what src/ calls, not the asset's code.
 using System;
+using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using MoreMountains.Tools;
@@ -147,8 +148,8 @@ namespace MoreMountains.CorgiEngine
     public class SoundManager : PersistentSingleton<SoundManager>
     {
         /// <summary>
-        /// Plays the clip on a new object named after it at that position. The two flags of the
-        /// asset's call are taken as given; nothing is heard here.
+        /// Plays the clip on a new object named after it at that position, which goes when the clip
+        /// ends. The two flags of the asset's call are taken as given; nothing is heard here.
         /// </summary>
         public AudioSource PlaySound(AudioClip sfx, Vector3 location, bool flag, bool otherFlag = false)
         {
@@ -157,7 +158,14 @@ namespace MoreMountains.CorgiEngine
             AudioSource source = host.AddComponent<AudioSource>();
             source.clip = sfx;
             source.Play();
+            StartCoroutine(DestroyAfter(host, sfx == null ? 0 : sfx.length));
             return source;
+        }
+
+        IEnumerator DestroyAfter(GameObject host, float seconds)
+        {
+            yield return new WaitForSeconds(seconds);
+            Destroy(host);
         }
     }
 
