@@ -43,8 +43,8 @@ public class LightBlock : MonoBehaviour
 		if(gameObject.layer == LayerMask.NameToLayer("Foreground"))
 			return;
 		
-		// This condition is true for every layer, so the distance code below never runs.
-		if(gameObject.layer != LayerMask.NameToLayer("Player") || gameObject.layer != LayerMask.NameToLayer("Enemies"))
+		// Only a collider on the Player or Enemies layer changes the range.
+		if(col.gameObject.layer != LayerMask.NameToLayer("Player") && col.gameObject.layer != LayerMask.NameToLayer("Enemies"))
 			return;
 		
 		if(col.transform.position.x < this.transform.position.x)

@@ -244,6 +244,20 @@ public class Triggers : MonoBehaviour
 	}
 
 	void 
+	InvokeSoundDistance ()
+	{
+		Vector3 player = GameObject.FindGameObjectWithTag ("Player").GetComponent<Transform> ().position;
+
+		float tempDistance = Vector2.Distance (player, transform.position);
+		// Volume is 1 at the object and falls to 0 at distance 10, the reach of the zoom.
+		float tempVolume = 1 - (tempDistance / 10);
+		if (tempVolume < 0) {
+			tempVolume = 0;
+		}
+		GetComponent<AudioSource> ().volume = tempVolume;
+	}
+
+	void 
 	InvokeZoomRotate ()
 	{
 		CameraController tempCameraController = GameObject.FindGameObjectWithTag ("MainCamera").GetComponent<CameraController> ();

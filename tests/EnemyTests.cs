@@ -158,7 +158,7 @@ public class EnemyTests
         ghost.ghost = true;
         ghost.gameObject.AddComponent<GiveDamageToPlayer>();
         ghost.gameObject.AddComponent<AudioSource>();
-        BoxCollider2D zone = Scene.Box<Transform>("IsStopCollider", 20, 0).GetComponent<BoxCollider2D>();
+        BoxCollider2D zone = Scene.Box<BoxCollider2D>("IsStopCollider", 20, 0);
         PlayerLoop.Step();
         Assert.True(ghost.isStop);
         Assert.False(ghost.GetComponent<BoxCollider2D>().isTrigger);
@@ -167,7 +167,7 @@ public class EnemyTests
         PlayerLoop.Run(2.1f);
         Assert.True(!ghost.isStop && ghost.GetComponent<BoxCollider2D>().isTrigger);
 
-        Scene.Box<Transform>("IsStopEnd", 20, 0);
+        Scene.Box<BoxCollider2D>("IsStopEnd", 20, 0);
         PlayerLoop.Step();
         Assert.False(ghost.enabled || ghost.GetComponent<GiveDamageToPlayer>().enabled || ghost.GetComponent<CorgiController>().enabled);
         Assert.Equal(0f, ghost.GetComponent<AudioSource>().volume);

@@ -13,7 +13,7 @@ public class PlayerTests
         pickup.ammoType = 1;
         pickup.ammoAmount = 5;
         AmmoItem lying = Scene.Box<AmmoItem>("Ammo Lying", 20, 0);
-        Scene.Box<Rigidbody2D>("Crate", 20, 0, false);
+        Scene.Box<BoxCollider2D>("Crate", 20, 0, false);
         scene.ammo.ChangeAmmo("Rifle");
         scene.player.GetComponent<CorgiController>().SetHorizontalForce(5);
         PlayerLoop.Run(0.3f);
@@ -64,7 +64,7 @@ public class PlayerTests
         var scene = new PlayerScene();
         StimpakItem pickup = Scene.Box<StimpakItem>("Stimpak Pickup", 0.5f, 0, false);
         StimpakItem lying = Scene.Box<StimpakItem>("Stimpak Lying", 20, 0, false);
-        Scene.Box<Rigidbody2D>("Crate", 20, 0, false);
+        Scene.Box<BoxCollider2D>("Crate", 20, 0, false);
         PlayerLoop.Run(0.1f);
 
         Assert.Equal("1", scene.stimpaks.amountText.text);

@@ -27,7 +27,7 @@ static class Scene
     {
         GameObject o = Make(name, x, y);
         o.AddComponent<BoxCollider2D>().isTrigger = trigger;
-        return o.AddComponent<T>();
+        return o.GetComponent<T>() ?? o.AddComponent<T>();
     }
 
     public static AudioClip Clip(string name, float seconds = 1) => AudioClip.Create(name, (int)(seconds * 100), 1, 100, false);
