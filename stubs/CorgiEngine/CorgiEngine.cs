@@ -62,7 +62,6 @@ namespace MoreMountains.CorgiEngine
     {
         public CharacterBehavior _characterBehavior;
         public bool isAttacking;
-        public float MeleeAttackDuration = 0.3f;
 
         void Awake() => _characterBehavior = GetComponent<CharacterBehavior>();
 
@@ -70,8 +69,9 @@ namespace MoreMountains.CorgiEngine
         {
             if (!_characterBehavior.Permissions.MeleeAttackEnabled)
                 return;
+            // The attack lasts 0.3 s.
             isAttacking = true;
-            Invoke("MeleeEnd", MeleeAttackDuration);
+            Invoke("MeleeEnd", 0.3f);
         }
 
         void MeleeEnd() => isAttacking = false;
@@ -129,10 +129,9 @@ namespace MoreMountains.CorgiEngine
         public int CurrentHealth;
     }
 
-    /// <summary>Flies along its direction at Speed, plus the shooter's speed.</summary>
+    /// <summary>Flies along its direction at 10 units a second, plus the shooter's speed.</summary>
     public class Projectile : MonoBehaviour
     {
-        public float Speed = 10;
         public Vector2 Direction;
         Vector2 _shooterSpeed;
 
@@ -142,7 +141,7 @@ namespace MoreMountains.CorgiEngine
             _shooterSpeed = shooterSpeed;
         }
 
-        void FixedUpdate() => transform.position += (Vector3)((Direction * Speed + _shooterSpeed) * Time.deltaTime);
+        void FixedUpdate() => transform.position += (Vector3)((Direction * 10 + _shooterSpeed) * Time.deltaTime);
     }
 
     public class SoundManager : PersistentSingleton<SoundManager>
