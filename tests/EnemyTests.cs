@@ -178,11 +178,14 @@ public class EnemyTests
     {
         var scene = new EnemyScene();
         HideSpot spot = scene.Spot(0);
+        Input.SetAxis("Vertical", 0.5f);
+        PlayerLoop.Run(0.04f);
+        Assert.True(spot.spriteSignalUp.activeSelf);
+        Assert.False(spot.hide);
         scene.ChangeTo(3);
         scene.Press("Attack");
         Input.SetAxis("Vertical", 1);
         PlayerLoop.Step();
-        Assert.True(spot.spriteSignalUp.activeSelf);
         Assert.False(spot.hide);
 
         PlayerLoop.Run(0.3f);
