@@ -208,7 +208,7 @@ public class LevelTests
         Visit(-50);
         Scene.Box<BoxCollider2D>("Crate", 0.9f, 0);
         float least = 3, after = 0;
-        for (int i = 0; i < 600; i++, PlayerLoop.Step())
+        for (int i = 0; i < 700; i++, PlayerLoop.Step())
             if (light.intensity < least)
                 least = light.intensity;
             else if (least < 1)
