@@ -16,8 +16,9 @@ GameObject Make(string name, float x = 0, Transform parent = null)
 Sprite blank = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero, 16);
 
 Make("GameManagers").AddComponent<GameManager>();
-Make("Main Camera").tag = "MainCamera";
-GameObject.Find("Main Camera").AddComponent<CameraController>();
+GameObject mainCamera = Make("Main Camera");
+mainCamera.tag = "MainCamera";
+mainCamera.AddComponent<CameraController>();
 
 var ammo = Make("Ammunition").AddComponent<AmmoInventory>();
 ammo.ammoText = Make("Ammo Text").AddComponent<Text>();
