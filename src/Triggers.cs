@@ -298,7 +298,7 @@ public class Triggers : MonoBehaviour
 			Vector2 tempPosition = (Vector2)child.transform.position;
 			for (int i = 0; i < 22; i++) {
 
-				if (Random.Range (0, 2) > 1) {
+				if (Random.Range (0, 2) > 0) {
 					child.transform.position = new Vector2 (child.transform.position.x, child.transform.position.y + Random.Range (-0.1f, 0.1f));
 				} else {
 					child.transform.position = new Vector2 (child.transform.position.x + Random.Range (-0.1f, 0.1f), child.transform.position.y);
@@ -325,7 +325,7 @@ public class Triggers : MonoBehaviour
 			Vector2 tempPosition = (Vector2)child.transform.position;
 			for (int i = 0; i < 20; i++) {
 
-				if (Random.Range (0, 2) > 1) {
+				if (Random.Range (0, 2) > 0) {
 					child.transform.position = new Vector2 (child.transform.position.x, child.transform.position.y + Random.Range (-0.1f, 0.1f));
 				} else {
 					child.transform.position = new Vector2 (child.transform.position.x + Random.Range (-0.1f, 0.1f), child.transform.position.y);

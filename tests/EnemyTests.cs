@@ -130,9 +130,11 @@ public class EnemyTests
     {
         var scene = new EnemyScene();
         scene.ChangeTo(3);
-        SupremeAI blind = scene.Monster(-5), weak = scene.Monster(5), wary = scene.Monster(5);
-        blind.blockView = true;
-        EnemyScene.Platform(-2, 0);
+        SupremeAI blind = scene.Monster(5), seer = scene.Monster(-4.5f), weak = scene.Monster(5), wary = scene.Monster(5);
+        blind.blockView = seer.blockView = true;
+        seer.ViewDistance = 5;
+        EnemyScene.Platform(2, 0);
+        EnemyScene.Platform(-7, 0);
         weak.fleeLowHealth = true;
         weak.lowHealthAmount = 20;
         wary.runFromGuns = wary.canHide = true;
@@ -142,6 +144,8 @@ public class EnemyTests
         Assert.Equal(5f, weak.transform.position.x);
 
         manager.CanMove = true;
+        PlayerLoop.Step();
+        Assert.True(seer.followPlayer);
         PlayerLoop.Run(1);
         Assert.False(blind.followPlayer);
         Assert.True(weak.transform.position.x > 6 && wary.transform.position.x > 6 && wary.goHide);

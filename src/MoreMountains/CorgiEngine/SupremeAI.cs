@@ -248,6 +248,7 @@ namespace MoreMountains.CorgiEngine
             }
             else
             {
+                viewDistance = ViewDistance;
                 if (blockView)
                 {
                     hit = MMDebug.RayCast(shootOrigin, Vector2.right, ViewDistance, CollisionViewPlataforms, Color.gray, true);
