@@ -13,7 +13,7 @@ public class PixelRotationTests
         for (int i = 0; i < 6; i++)
             colours[i] = new Color(i / 6f, 1, 0);
         texture.SetPixels(colours);
-        Sprite sprite = Sprite.Create(texture, new Rect(0, 0, 3, 2), new Vector2(0, 0), 16);
+        Sprite sprite = Sprite.Create(texture, new Rect(0, 0, 3, 2), new Vector2(1 / 3f, 1), 16);
         sprite.name = "Idle";
 
         var statue = new GameObject("Statue");
@@ -33,8 +33,9 @@ public class PixelRotationTests
         for (int y = 0; y < 2; y++)
             for (int x = 0; x < 3; x++)
                 Assert.Equal(colours[y * 3 + x], pixels[x * 2 + 1 - y]);
-        Assert.Equal(2f, baked.pivot.x, 3);
-        Assert.Equal(0f, baked.pivot.y, 3);
+        // The pivot (1, 2) turns with the pixels to (0, 1).
+        Assert.Equal(0f, baked.pivot.x, 3);
+        Assert.Equal(1f, baked.pivot.y, 3);
         Assert.Equal(32f, baked.pixelsPerUnit);
         Assert.Equal(FilterMode.Bilinear, baked.texture.filterMode);
         Assert.Equal("Idle", baked.name);

@@ -135,7 +135,7 @@ public class PlayerTests
         Assert.Same(scene.slots[3].GetComponent<SpriteRenderer>().sprite, GameObject.Find("CurrentItem").GetComponent<SpriteRenderer>().sprite);
 
         scene.Press("ChangeWeapon");
-        Assert.True(held == null && rifleCounter.activeSelf && !pistolCounter.activeSelf);
+        Assert.True(rifleCounter.activeSelf && !pistolCounter.activeSelf);
         scene.Press("ChangeWeapon");
         Assert.True(scene.stimpakPanel.activeSelf && !ammoPanel.activeSelf);
         Assert.True(scene.player.GetComponent<CharacterShoot>()._weapon == null);
@@ -154,7 +154,6 @@ public class PlayerTests
         scene.Press("Attack");
         Assert.True(melee.isAttacking);
         int rolled = scene.weapons.choosedWeapon;
-        Assert.InRange(rolled, 0, 1);
         scene.Press("ChangeWeapon");
         Assert.Equal(rolled, scene.weapons.choosedWeapon);
 

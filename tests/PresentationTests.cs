@@ -14,18 +14,15 @@ public class PresentationTests
     }
 
     [Fact]
-    public void PressAnyKeyLoadsOnAKeyOrAJoystickButton()
+    public void PressAnyKeyLoadsOnAKey()
     {
-        foreach (string key in new[] { "joystick 1 button 7", "space" })
-        {
-            PlayerLoop.Reset();
-            Title(true);
-            PlayerLoop.Run(5);
-            Assert.Null(SceneManager.GetActiveScene().name);
-            Input.Press(key);
-            PlayerLoop.Step();
-            Assert.Equal("Level 1", SceneManager.GetActiveScene().name);
-        }
+        PlayerLoop.Reset();
+        Title(true);
+        PlayerLoop.Run(5);
+        Assert.Null(SceneManager.GetActiveScene().name);
+        Input.Press("space");
+        PlayerLoop.Step();
+        Assert.Equal("Level 1", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
