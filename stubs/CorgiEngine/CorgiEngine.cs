@@ -152,12 +152,12 @@ namespace MoreMountains.CorgiEngine
         /// </summary>
         public AudioSource PlaySound(AudioClip sfx, Vector3 location, bool flag, bool otherFlag = false)
         {
-            var host = new GameObject(sfx == null ? "Sound" : sfx.name);
+            var host = new GameObject(sfx.name);
             host.transform.position = location;
             AudioSource source = host.AddComponent<AudioSource>();
             source.clip = sfx;
             source.Play();
-            StartCoroutine(DestroyAfter(host, sfx == null ? 0 : sfx.length));
+            StartCoroutine(DestroyAfter(host, sfx.length));
             return source;
         }
 
