@@ -262,6 +262,7 @@ public class HideSpot : MonoBehaviour
 		
 		if(tempPlayer != null && tempPlayer.GetComponent<SupremeAI>() != null)
 		{
+			CancelInvoke("InvokeEnemyFiring");
 			tempPlayer.GetComponent<SupremeAI>().Speed = 6;
 			tempPlayer.GetComponent<SupremeAI>().goHide = false;
 			tempPlayer.GetComponent<SupremeAI>().isHide = false;

@@ -250,6 +250,20 @@ public class EnemyTests
     }
 
     [Fact]
+    public void PlayerEnteringCancelsAHiddenMonstersShot()
+    {
+        var scene = new EnemyScene();
+        HideSpot spot = scene.Spot(4);
+        SupremeAI monster = scene.Monster(4.5f);
+        monster.gameObject.AddComponent<AIShootOnSight>().enabled = false;
+        monster.goHide = true;
+        PlayerLoop.Step();
+        scene.player.transform.position = new Vector3(2.5f, 0);
+        PlayerLoop.Run(4);
+        Assert.False(spot.hide || monster.isHide);
+    }
+
+    [Fact]
     public void BossDropsDummiesTurnsTheCameraAndEnds()
     {
         var scene = new EnemyScene();
