@@ -102,6 +102,8 @@ public class EnemyTests
         Assert.True(monster.meleeCollider.enabled && Scene.Playing("Growl"));
         PlayerLoop.Run(0.5f);
         Assert.False(monster.meleeCollider.enabled);
+        PlayerLoop.Run(1.8f);
+        Assert.Equal(0f, monster.Speed);
     }
 
     [Fact]

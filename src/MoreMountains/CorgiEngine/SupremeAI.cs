@@ -341,11 +341,12 @@ namespace MoreMountains.CorgiEngine
         {
 
 
-            // isAttacked blocks a restart while a RoutineAttack is still running.
+            // isAttacked blocks a restart until the melee collider is off; a restart in the cooldown
+            // stops the old routine.
             if (isAttacking && !isAttacked && !isStop)
             {
                 StopCoroutine("RoutineAttack");
-                StartCoroutine(RoutineAttack());
+                StartCoroutine("RoutineAttack");
             }
         }
 
