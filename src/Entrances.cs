@@ -77,10 +77,9 @@ public class Entrances : MonoBehaviour
 	{
 		if(col.transform.tag == "Player")
 		{
-			// verticalReady is set for every entrance type, but for left and right
-			// verticalPosition stays at its last value, zero by default.
+			// Only up and down entrances set verticalReady, as only they set verticalPosition.
 			character = col.transform.gameObject;
-			verticalReady = true;
+			verticalReady = currentEntrance == entraceType.up || currentEntrance == entraceType.down;
 			
 			if(currentEntrance == entraceType.up)
 			{
@@ -103,7 +102,7 @@ public class Entrances : MonoBehaviour
 		if(col.transform.tag == "Player")
 		{
 			// Only vertical entrances clear their state on exit; left and right ones keep
-			// verticalReady and character.
+			// character.
 			if(currentEntrance == entraceType.up || currentEntrance == entraceType.down)
 			{
 				verticalPosition = Vector2.zero;

@@ -137,8 +137,9 @@ public class LevelTests
         }
         side.currentEntrance = entraceType.right;
         up.currentEntrance = entraceType.up;
+        side.distanceX = 0.5f;
         Visit(0);
-        Assert.Equal(5f, player.transform.position.x);
+        Assert.Equal(0.5f, player.transform.position.x);
         Assert.True(Scene.Playing("Door"));
         Visit(20);
         Assert.True(up.spriteArrow.activeSelf);
