@@ -32,13 +32,13 @@ public class EnemyTests
         var scene = new EnemyScene();
         SoldierAI blocked = scene.Soldier(-6), behind = scene.Soldier(6);
         GameObject platform = EnemyScene.Platform(-3, 0);
-        blocked.playerDetection = behind.playerDetection = 8;
+        blocked.playerDetection = behind.playerDetection = 10;
         PlayerLoop.Step();
         Assert.False(blocked.isDetected);
         Assert.True(behind.isDetected && behind.GetComponent<Animator>().GetBool("Running"));
         Assert.Equal((6f, 1f), (behind.Speed, behind.transform.localScale.x));
 
-        Object.Destroy(platform);
+        platform.transform.position = new Vector3(3, 0);
         PlayerLoop.Run(0.04f);
         Assert.True(blocked.isDetected);
         Assert.Equal(-1f, blocked.transform.localScale.x);
@@ -66,6 +66,7 @@ public class EnemyTests
         var scene = new EnemyScene();
         SoldierAI soldier = scene.Soldier(-5, true);
         soldier.transform.localScale = new Vector3(-1, 1, 1);
+        EnemyScene.Platform(3, 0);
         PlayerLoop.Step();
 
         Projectile shot = GameObject.Find("Bullet(Clone)").GetComponent<Projectile>();

@@ -59,9 +59,9 @@ namespace MoreMountains.CorgiEngine
                 }
 
             Vector2 shootOrigin = new Vector2(transform.position.x + ShootOriginOffset.x, transform.position.y + ShootOriginOffset.y);
-			// Any platform within ShootDistance cancels the shot, even one farther away than the
-			// player.
-			RaycastHit2D hit=MMDebug.RayCast (shootOrigin,_direction,ShootDistance,1<<LayerMask.NameToLayer("Platforms"),Color.yellow, true);
+			// A platform cancels the shot only when it is nearer than the player.
+			RaycastHit2D hit=MMDebug.RayCast (shootOrigin,_direction,ShootDistance,1<<LayerMask.NameToLayer("Player"),Color.yellow, true);
+			hit=MMDebug.RayCast (shootOrigin,_direction,hit ? hit.distance : ShootDistance,1<<LayerMask.NameToLayer("Platforms"),Color.yellow, true);
             if (hit) { return; }
 
 			hit=MMDebug.RayCast (shootOrigin,_direction,ShootDistance,1<<LayerMask.NameToLayer("Player"),Color.yellow, true);

@@ -108,9 +108,10 @@ namespace MoreMountains.CorgiEngine
         protected virtual void CheckForPlayer()
         {
             Vector2 origin = new Vector2(transform.position.x + 0.25f, transform.position.y);
-            // The player is looked for only when no platform lies within playerDetection in that
+            // The player is looked for only when no platform lies nearer than the player in that
             // direction.
-            RaycastHit2D raycast = MMDebug.RayCast(origin, _direction, playerDetection, 1 << LayerMask.NameToLayer("Platforms"), Color.yellow, true);
+            RaycastHit2D raycast = MMDebug.RayCast(origin, _direction, playerDetection, 1 << LayerMask.NameToLayer("Player"), Color.yellow, true);
+            raycast = MMDebug.RayCast(origin, _direction, raycast ? raycast.distance : playerDetection, 1 << LayerMask.NameToLayer("Platforms"), Color.yellow, true);
             if (!isWall)
             {
                 if (!raycast)
@@ -133,7 +134,8 @@ namespace MoreMountains.CorgiEngine
 
                 if (!isDetected)
                 {
-                    raycast = MMDebug.RayCast(origin, -_direction, playerDetection, 1 << LayerMask.NameToLayer("Platforms"), Color.yellow, true);
+                    raycast = MMDebug.RayCast(origin, -_direction, playerDetection, 1 << LayerMask.NameToLayer("Player"), Color.yellow, true);
+                    raycast = MMDebug.RayCast(origin, -_direction, raycast ? raycast.distance : playerDetection, 1 << LayerMask.NameToLayer("Platforms"), Color.yellow, true);
 
                     if (!raycast)
                     {
