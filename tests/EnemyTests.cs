@@ -133,7 +133,7 @@ public class EnemyTests
     {
         var scene = new EnemyScene();
         scene.ChangeTo(3);
-        SupremeAI blind = scene.Monster(5), seer = scene.Monster(-4.5f), weak = scene.Monster(5), wary = scene.Monster(5);
+        SupremeAI blind = scene.Monster(5), seer = scene.Monster(-4.5f), weak = scene.Monster(5), wary = scene.Monster(-3);
         blind.blockView = seer.blockView = true;
         seer.ViewDistance = 5;
         EnemyScene.Platform(2, 0);
@@ -151,7 +151,7 @@ public class EnemyTests
         Assert.True(seer.followPlayer);
         PlayerLoop.Run(1);
         Assert.False(blind.followPlayer);
-        Assert.True(weak.transform.position.x > 6 && wary.transform.position.x > 6 && wary.goHide);
+        Assert.True(weak.transform.position.x > 6 && wary.transform.position.x < -4 && wary.goHide);
         PlayerLoop.Run(4);
         Assert.False(weak.fleeLowHealth || wary.runFromGuns);
     }

@@ -273,7 +273,7 @@ namespace MoreMountains.CorgiEngine
                 //Flee low health
                 if (fleeLowHealth && GetComponent<Health>().CurrentHealth <= lowHealthAmount)
                 {
-                    _direction = Vector2.right;
+                    _direction = hit.transform.position.x > transform.position.x ? -Vector2.right : Vector2.right;
                     // Only one delayed cancel is queued. When it fires, fleeLowHealth is turned
                     // off, so low-health fleeing happens once per instance.
                     if (!isCancelFlee) { isCancelFlee = true; Invoke("InvokeCancelFlees", 4f); }
@@ -285,7 +285,7 @@ namespace MoreMountains.CorgiEngine
                     // object the player ray hit.
                     if (tempPlayerWeapon.choosedWeapon == 3 || tempPlayerWeapon.choosedWeapon == 4)
                     {
-                        _direction = Vector2.right;
+                        _direction = hit.transform.position.x > transform.position.x ? -Vector2.right : Vector2.right;
                         if (canHide) { goHide = true; }
                         // Both flee kinds share InvokeCancelFlees. Each is cleared only if its own
                         // pending flag was set.
