@@ -161,10 +161,11 @@ public class EnemyTests
     {
         var scene = new EnemyScene();
         SupremeAI ghost = scene.Monster(20);
-        ghost.monster = false;
-        ghost.ghost = true;
+        ghost.fleeLowHealth = ghost.ghost = true;
         ghost.gameObject.AddComponent<GiveDamageToPlayer>();
         ghost.gameObject.AddComponent<AudioSource>();
+        scene.player.transform.position = new Vector3(12, 0);
+        PlayerLoop.Step();
         BoxCollider2D zone = Scene.Box<BoxCollider2D>("IsStopCollider", 20, 0);
         PlayerLoop.Step();
         Assert.True(ghost.isStop);
@@ -178,6 +179,8 @@ public class EnemyTests
         PlayerLoop.Step();
         Assert.False(ghost.enabled || ghost.GetComponent<GiveDamageToPlayer>().enabled || ghost.GetComponent<CorgiController>().enabled);
         Assert.Equal(0f, ghost.GetComponent<AudioSource>().volume);
+        PlayerLoop.Run(2);
+        Assert.False(ghost.fleeLowHealth);
     }
 
     [Fact]

@@ -499,9 +499,9 @@ namespace MoreMountains.CorgiEngine
            
                 if (ghost && col.transform.name == "IsStopCollider")
                 {
-                    // Cancels every pending Invoke on this component, including the patrol loops.
-                    // Those loops only reschedule themselves, so they do not resume after this.
-                    CancelInvoke();
+                    // Cancels a pending restart from an earlier stop zone; other Invokes keep their
+                    // time.
+                    CancelInvoke("InvokeCancelStop");
                     isStop = true;
                     GetComponent<BoxCollider2D>().isTrigger = false;
                 }
