@@ -30,7 +30,7 @@ public class PressAnyKey : MonoBehaviour {
 		
 				if (Input.GetKeyDown ("joystick 1 button " + i)) {
 					LoadingSceneManager.LoadScene (LevelName);
-
+					return;
 				}
 			}
 			if (Input.anyKeyDown) {

@@ -148,7 +148,9 @@ public class Triggers : MonoBehaviour
 
 			foreach (Transform child in transform) {
 				punchedSprite.SetActive (false);
-				Rigidbody2D tempRigidbody = child.gameObject.AddComponent<Rigidbody2D> ();
+				Rigidbody2D tempRigidbody = child.gameObject.GetComponent<Rigidbody2D> ();
+				if (tempRigidbody == null)
+					tempRigidbody = child.gameObject.AddComponent<Rigidbody2D> ();
 				tempRigidbody.AddForce (Vector2.up * Random.Range (50, 300));
 				// Each piece is pushed up by 50 to 300 and sideways by 200 to 500, away from the
 				// player's side.

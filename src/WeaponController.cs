@@ -81,7 +81,8 @@ public class WeaponController : MonoBehaviour
             if (playerShoot.isShooting || playerMelee.isAttacking)
                 return;
             
-            choosedWeapon++;
+            // A melee attack can leave slot 0 chosen, which changes on to slot 2 as from slot 1.
+            choosedWeapon = Mathf.Max (choosedWeapon, 1) + 1;
 
             // Wraps after slot 5 back to 1.
             if (choosedWeapon == 6)

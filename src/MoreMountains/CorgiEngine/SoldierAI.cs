@@ -218,7 +218,7 @@ namespace MoreMountains.CorgiEngine
             else
             {
                 _direction = -_initialDirection;
-                transform.localScale = new Vector3(-_initialScale.x, _initialScale.y);
+                transform.localScale = new Vector3(-_initialScale.x, _initialScale.y, _initialScale.z);
             }
         }
 

@@ -159,6 +159,9 @@ namespace MoreMountains.CorgiEngine
         {
             if (seePlayer)
             {
+                // Seeing the player again calls off a stalk that was waiting to end.
+                CancelInvoke("InvokeStopStalk");
+                callStopPatrol = false;
                 if (!isSaw)
                 {
                     isSaw = true;
@@ -329,10 +332,9 @@ namespace MoreMountains.CorgiEngine
             if(!callStopPatrol && seePlayer == false)
             {
                 callStopPatrol = true;
+                // Queued once a stalk begins; it clears followPlayer four seconds later.
+                Invoke("InvokeStopStalk", 4f);
             }
-            // Queued on every stalking frame. The first call clears followPlayer four seconds
-            // after stalking began, unless the player is seen again.
-            Invoke("InvokeStopStalk", 4f);
 
         }
 
