@@ -9,7 +9,7 @@ public class AmmoItem : MonoBehaviour
     /// </summary>
     public int ammoType;
     public int ammoAmount;
-    private AmmoInventory ammoItem;
+    private AmmoInventory ammoInventory;
 
     private void OnTriggerEnter2D(Collider2D col)
     {
@@ -17,8 +17,8 @@ public class AmmoItem : MonoBehaviour
         if(col.transform.tag == "Player")
         {
             // This needs AmmoInventory.Start to have already renamed its object.
-            ammoItem = GameObject.Find("Ammunition").GetComponent<AmmoInventory>();
-            ammoItem.AmmoIncrease(ammoType, ammoAmount);
+            ammoInventory = GameObject.Find("Ammunition").GetComponent<AmmoInventory>();
+            ammoInventory.AmmoIncrease(ammoType, ammoAmount);
             // Destroying the item makes the pickup apply once.
             Destroy(gameObject);
         }

@@ -54,7 +54,7 @@ namespace MoreMountains.CorgiEngine
         public bool patrolRandomDirection;
         public bool stopsWhilePatrol;
         private bool stopPatrol;
-        private bool callStopPatrol;
+        private bool callStopStalk;
         public Transform pointA;
         public Transform pointB;
         private Transform choosedpoint;
@@ -161,7 +161,7 @@ namespace MoreMountains.CorgiEngine
             {
                 // Seeing the player again calls off a stalk that was waiting to end.
                 CancelInvoke("InvokeStopStalk");
-                callStopPatrol = false;
+                callStopStalk = false;
                 if (!isSaw)
                 {
                     isSaw = true;
@@ -329,9 +329,9 @@ namespace MoreMountains.CorgiEngine
             isSaw = false;
            
             WalkAIRay();
-            if(!callStopPatrol && seePlayer == false)
+            if(!callStopStalk && seePlayer == false)
             {
-                callStopPatrol = true;
+                callStopStalk = true;
                 // Queued once a stalk begins; it clears followPlayer four seconds later.
                 Invoke("InvokeStopStalk", 4f);
             }
@@ -408,7 +408,7 @@ namespace MoreMountains.CorgiEngine
             // update our controller's horizontal force to move left or right
             _controller.SetHorizontalForce(_direction.x * Speed);
 
-            // Only patrol calls swap points. The exact x comparison holds because line 282 changes
+            // Only patrol calls swap points. The exact x comparison holds because Patrol changes
             // only y on the point.
             if (_distance <= StopDistance && fromVoid =="Patrol")
             {
@@ -584,7 +584,7 @@ namespace MoreMountains.CorgiEngine
         private void InvokeStopStalk()
         {
             followPlayer = false;
-            callStopPatrol = false;
+            callStopStalk = false;
             // Running pace is kept if the player is in view again or the monster is hidden.
             if (canRun && seePlayer == false && isHide == false)
             {
