@@ -32,7 +32,7 @@ public class Destroyable : MonoBehaviour
 			{
 				for(int a = 0; a<piecesAmount; a++)
 				{
-					GameObject tempPiece = Instantiate(pieces, transform.position, transform.rotation) as GameObject;
+					GameObject tempPiece = Instantiate(pieces, transform.position, transform.rotation);
 					// Each piece gets an independent random push from -forces to forces on both
 					// axes; with the default 300, up to 300 each way.
 					tempPiece.GetComponent<Rigidbody2D>().AddForce(Vector2.up * Random.Range(-forces, forces));

@@ -297,7 +297,7 @@ public class Triggers : MonoBehaviour
 		// apart, snapping back after each step, then gets a body. A random sound follows half a
 		// second later, so sounds must not be empty.
 		foreach (Transform child in transform) {
-			Vector2 tempPosition = (Vector2)child.transform.position;
+			Vector2 tempPosition = child.transform.position;
 			for (int i = 0; i < 22; i++) {
 
 				if (Random.Range (0, 2) > 0) {
@@ -310,7 +310,7 @@ public class Triggers : MonoBehaviour
 				child.transform.position = tempPosition;	
 			}
 
-			Rigidbody2D tempRigidBody = child.gameObject.AddComponent<Rigidbody2D> ();
+			child.gameObject.AddComponent<Rigidbody2D> ();
 			yield return new WaitForSeconds (0.5f);
 			SoundManager.Instance.PlaySound (sounds [(Random.Range (0, sounds.Length))], transform.position, true);
 		}
@@ -324,7 +324,7 @@ public class Triggers : MonoBehaviour
 		SoundManager.Instance.PlaySound (doorCreak, transform.position, true);
 		// Each child shakes 20 steps before falling.
 		foreach (Transform child in transform) {
-			Vector2 tempPosition = (Vector2)child.transform.position;
+			Vector2 tempPosition = child.transform.position;
 			for (int i = 0; i < 20; i++) {
 
 				if (Random.Range (0, 2) > 0) {
@@ -337,7 +337,7 @@ public class Triggers : MonoBehaviour
 				child.transform.position = tempPosition;	
 			}
 			SoundManager.Instance.PlaySound (sounds [Random.Range (0, sounds.Length)], transform.position, true);
-			Rigidbody2D tempRigidBody = child.gameObject.AddComponent<Rigidbody2D> ();
+			child.gameObject.AddComponent<Rigidbody2D> ();
 
 		}
 

@@ -75,7 +75,7 @@ namespace MoreMountains.CorgiEngine
                     // Halts the soldier for 0.5 s. InvokeReset then sets its speed to 6.
                     Invoke("InvokeReset", 0.5f);
                     GetComponent<Animator>().SetBool("Attack", true);
-                    Projectile projectile = (Projectile)Instantiate(Projectile, shootOrigin, transform.rotation);
+                    Projectile projectile = Instantiate(Projectile, shootOrigin, transform.rotation);
                     // Adds a random spread of up to 5 degrees either way and passes on the
                     // shooter's velocity.
                     projectile.Initialize(gameObject, Quaternion.Euler(0f, 0f, Random.Range(-5f, 5f)) * _direction, _controller.Speed);
@@ -98,7 +98,7 @@ namespace MoreMountains.CorgiEngine
             GetComponent<SoldierAI>().isFiring = true;
             Invoke("InvokeReset", 0.2f);
             GetComponent<Animator>().SetBool("Attack", true);
-            Projectile projectile = (Projectile)Instantiate(Projectile, shootOrigin, transform.rotation);
+            Projectile projectile = Instantiate(Projectile, shootOrigin, transform.rotation);
             projectile.Initialize(gameObject, Quaternion.Euler(0f, 0f, Random.Range(-5f, 5f)) * _direction, _controller.Speed);
             PersistentSingleton<SoundManager>.Instance.PlaySound(shootFX, transform.position, true, false);
         }
